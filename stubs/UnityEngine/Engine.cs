@@ -4,6 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -366,6 +368,7 @@ namespace UnityEngine
         {
             frame++;
             Time.Advance(seconds);
+            MainThread.Scheduler.RunQueued();
             foreach (var b in Running().ToList())
                 if (b.isActiveAndEnabled)
                     RunStart(b);
@@ -416,6 +419,56 @@ namespace UnityEngine
     }
 
     /// <summary>
+    /// The player's main thread: the game's code runs in its tasks, so a task continued from the
+    /// game's code (ContinueWith) comes back to the main thread at the start of the next frame.
+    /// </summary>
+    internal sealed class MainThread : TaskScheduler
+    {
+        internal static readonly MainThread Scheduler = new MainThread();
+        readonly Queue<Task> queue = new Queue<Task>();
+
+        protected override void QueueTask(Task task)
+        {
+            lock (queue)
+                queue.Enqueue(task);
+        }
+
+        protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) => TryExecuteTask(task);
+
+        protected override IEnumerable<Task> GetScheduledTasks()
+        {
+            lock (queue)
+                return queue.ToArray();
+        }
+
+        internal void RunQueued()
+        {
+            Task[] batch;
+            lock (queue)
+            {
+                batch = queue.ToArray();
+                queue.Clear();
+            }
+            foreach (var task in batch)
+                TryExecuteTask(task);
+        }
+
+        internal void Run(Action action)
+        {
+            var task = new Task(action);
+            task.RunSynchronously(this);
+            if (task.Exception != null)
+                ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
+        }
+
+        internal void Clear()
+        {
+            lock (queue)
+                queue.Clear();
+        }
+    }
+
+    /// <summary>
     /// The host hook: not Unity API. What the Unity player does around the game's scripts: runs
     /// frames, feeds the pointer, focus and network, registers scenes and Resources, and resets the
     /// engine for tests.
@@ -423,20 +476,23 @@ namespace UnityEngine
     public static class EngineHost
     {
         /// <summary>Runs one frame of the given length in seconds.</summary>
-        public static void Frame(float seconds = 1f / 60f) => Engine.RunFrame(seconds);
+        public static void Frame(float seconds = 1f / 60f) => Run(() => Engine.RunFrame(seconds));
 
         public static void Frames(int count, float seconds = 1f / 60f)
         {
             for (int i = 0; i < count; i++)
-                Engine.RunFrame(seconds);
+                Frame(seconds);
         }
+
+        /// <summary>Runs code on the player's main thread, as a script of the scene would run.</summary>
+        public static void Run(Action action) => MainThread.Scheduler.Run(action);
 
         public static void PointerDown(float x, float y) => Input.Queue(0, new Vector3(x, y, 0));
         public static void PointerMove(float x, float y) => Input.Queue(1, new Vector3(x, y, 0));
         public static void PointerUp() => Input.Queue(2, Vector3.zero);
 
         /// <summary>Sends OnApplicationFocus to every running behaviour.</summary>
-        public static void Focus(bool focus) => Engine.SendToAll("OnApplicationFocus", focus);
+        public static void Focus(bool focus) => Run(() => Engine.SendToAll("OnApplicationFocus", focus));
 
         public static void SetReachability(NetworkReachability reachability) => Application.reachability = reachability;
 
@@ -458,7 +514,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.builders[buildIndex] = new KeyValuePair<string, Action>(name, build);
 
         /// <summary>Loads a scene at once, as the player does with the first scene.</summary>
-        public static void LoadScene(int buildIndex) => SceneManagement.SceneManager.Load(buildIndex);
+        public static void LoadScene(int buildIndex) => Run(() => SceneManagement.SceneManager.Load(buildIndex));
 
         /// <summary>Registers a GameObject that Resources.Load finds under this path.</summary>
         public static void RegisterResource(string path, Object asset) => Resources.registered[path] = asset;
@@ -467,6 +523,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Engine.Reset();
+            MainThread.Scheduler.Clear();
             SceneManagement.SceneManager.ResetAll();
             Resources.registered.Clear();
             Time.ResetAll();
