@@ -27,7 +27,7 @@ public abstract class EngineTest : IDisposable
         Console.SetOut(log);
     }
 
-    static Dictionary<FieldInfo, object> initialStatics;
+    static Dictionary<FieldInfo, Func<object>> initialStatics;
 
     /// <summary>Puts the game's static fields back to the values the first test found; empty collections are made anew.</summary>
     static void ResetGameStatics()
@@ -37,19 +37,56 @@ public abstract class EngineTest : IDisposable
             .Where(f => !f.IsLiteral);
         if (initialStatics == null)
         {
-            initialStatics = fields.ToDictionary(f => f, f => f.GetValue(null));
+            initialStatics = fields.ToDictionary(f => f, f =>
+            {
+                var value = f.GetValue(null);
+                return value is ICollection c && c.Count == 0 ? () => Activator.CreateInstance(c.GetType()) : (Func<object>)(() => value);
+            });
             return;
         }
         foreach (var pair in initialStatics)
         {
-            var value = pair.Value is ICollection c && c.Count == 0 ? Activator.CreateInstance(c.GetType()) : pair.Value;
             if (!pair.Key.IsInitOnly)
-                pair.Key.SetValue(null, value);
+                pair.Key.SetValue(null, pair.Value());
             else if (pair.Key.GetValue(null) is IDictionary d)
                 d.Clear();
             else if (pair.Key.GetValue(null) is IList l)
                 l.Clear();
         }
+    }
+
+    /// <summary>Makes a component on an inactive object, sets its fields, then activates it, as a scene loads.</summary>
+    protected static T Make<T>(string name, System.Action<T> set = null, Transform parent = null) where T : Component
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.SetActive(false);
+        if (parent != null)
+            go.transform.SetParent(parent, false);
+        var component = go.AddComponent<T>();
+        set?.Invoke(component);
+        go.SetActive(true);
+        return component;
+    }
+
+    /// <summary>A touch on the object's screen position, and the frame that handles it.</summary>
+    protected static void Tap(Component target)
+    {
+        var p = target.transform.position;
+        EngineHost.PointerDown(p.x, p.y);
+        EngineHost.PointerUp();
+        EngineHost.Frame();
+    }
+
+    /// <summary>Runs frames of half a second, for the given seconds of game time.</summary>
+    protected static void Seconds(float seconds) => EngineHost.Frames((int)System.Math.Round(seconds * 2), 0.5f);
+
+    protected int Count(string text)
+    {
+        string all = log.ToString();
+        int count = 0;
+        for (int i = all.IndexOf(text); i >= 0; i = all.IndexOf(text, i + text.Length))
+            count++;
+        return count;
     }
 
     public virtual void Dispose()
