@@ -183,8 +183,8 @@ public class UiTests : EngineTest
         var adsRow = grid.GetChild(0).GetComponent<PrivacySettingsElement>();
         var plainRow = grid.GetChild(1);
         Assert.Equal("Personalised ads", adsRow.GetComponentInChildren<Text>().text);
-        Assert.False(plainRow.Find("Toggle").gameObject.activeSelf);
-        Assert.True(plainRow.Find("Point").gameObject.activeSelf);
+        Assert.False(plainRow.GetChild(0).gameObject.activeSelf);
+        Assert.True(plainRow.GetChild(1).gameObject.activeSelf);
 
         EngineHost.Run(() => adsRow.GetComponentInChildren<Toggle>().isOn = true);
         Assert.Equal(new[] { true }, toggled);

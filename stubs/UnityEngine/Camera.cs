@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         public bool orthographic = true;
         public float orthographicSize = 5;
-        public float fieldOfView = 60;
-        public Color backgroundColor = Color.black;
 
         /// <summary>The first enabled camera on an active object tagged MainCamera.</summary>
         public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera")
@@ -21,13 +19,6 @@ namespace UnityEngine
             float x = (p.x / Screen.width * 2 - 1) * orthographicSize * aspect;
             float y = (p.y / Screen.height * 2 - 1) * orthographicSize;
             return transform.position + transform.right * x + transform.up * y + transform.forward * p.z;
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-            return new Vector3((local.x / (orthographicSize * aspect) + 1) / 2 * Screen.width,
-                (local.y / orthographicSize + 1) / 2 * Screen.height, local.z);
         }
     }
 }

@@ -341,7 +341,7 @@ namespace UnityEngine
             }
             if (value is Events.UnityEventBase ev)
                 return ev.CloneFor(map);
-            if (type.IsValueType || !type.IsSerializable)
+            if (type.IsValueType || !type.IsDefined(typeof(SerializableAttribute), false))
                 return value;
             var obj = Activator.CreateInstance(type, true);
             CopyFields(value, obj, map);

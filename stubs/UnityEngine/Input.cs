@@ -10,11 +10,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     /// <summary>Fed by the host hook: one pointer, which is both the mouse and touch 0.</summary>
@@ -22,7 +19,7 @@ namespace UnityEngine
     {
         static readonly List<KeyValuePair<int, Vector3>> events = new List<KeyValuePair<int, Vector3>>();
         static bool held, pressed, released, moved;
-        static Vector3 position, lastPosition;
+        static Vector3 position;
         static PointerEventData pointer;
 
         public static Vector3 mousePosition => position;
@@ -30,12 +27,11 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonUp(int button) => button == 0 && released;
         public static int touchCount => held || released ? 1 : 0;
-        public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
 
         public static Touch GetTouch(int index)
         {
             var phase = pressed ? TouchPhase.Began : released ? TouchPhase.Ended : moved ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch { position = position, deltaPosition = position - lastPosition, phase = phase, tapCount = 1 };
+            return new Touch { position = position, phase = phase };
         }
 
         /// <summary>0 down, 1 move, 2 up.</summary>
@@ -44,7 +40,6 @@ namespace UnityEngine
         internal static void ProcessEvents()
         {
             pressed = released = moved = false;
-            lastPosition = position;
             var batch = events.ToList();
             events.Clear();
             foreach (var e in batch)
@@ -76,7 +71,7 @@ namespace UnityEngine
         {
             events.Clear();
             held = pressed = released = moved = false;
-            position = lastPosition = Vector3.zero;
+            position = Vector3.zero;
             pointer = null;
         }
     }
@@ -95,11 +90,9 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
         public Vector2 delta { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject pointerEnter { get; set; }
     }
 
     public class UIBehaviour : MonoBehaviour
@@ -150,7 +143,7 @@ namespace UnityEngine.EventSystems
         internal static PointerEventData Down(Vector2 point)
         {
             var hit = Hit(point);
-            var data = new PointerEventData { position = point, pressPosition = point, pointerEnter = hit };
+            var data = new PointerEventData { position = point };
             data.pointerPress = HandlerOf<IPointerDownHandler>(hit) ?? HandlerOf<IPointerClickHandler>(hit);
             data.pointerDrag = HandlerOf<IDragHandler>(hit);
             Execute<IPointerDownHandler>(data.pointerPress, h => h.OnPointerDown(data));

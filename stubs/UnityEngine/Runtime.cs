@@ -12,18 +12,14 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
 
         internal static void Advance(float seconds)
         {
-            frameCount++;
-            unscaledDeltaTime = seconds;
             deltaTime = seconds * timeScale;
             unscaledTime += seconds;
             realtimeSinceStartup += seconds;
@@ -32,16 +28,13 @@ namespace UnityEngine
 
         internal static void ResetAll()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0;
-            frameCount = 0;
+            deltaTime = time = unscaledTime = realtimeSinceStartup = 0;
             fixedDeltaTime = 0.02f;
             timeScale = 1;
         }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
 
     public static class Application
     {
@@ -61,9 +54,6 @@ namespace UnityEngine
 
         public static NetworkReachability internetReachability => reachability;
         public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 
@@ -103,13 +93,8 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value);
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (int)v.GetDouble() : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (float)v.GetDouble() : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
     }
 
@@ -118,7 +103,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
@@ -159,39 +143,19 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint) =>
             obj == null ? string.Empty : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : plain);
         public static T FromJson<T>(string json) => string.IsNullOrEmpty(json) ? default(T) : JsonSerializer.Deserialize<T>(json, plain);
-        public static object FromJson(string json, Type type) => JsonSerializer.Deserialize(json, type, plain);
     }
 
-    public class TextAsset : Object
-    {
-        public TextAsset(string text) { this.text = text; }
-        public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
-    }
-
-    /// <summary>Objects the host registered under a path, and TextAssets from the Resources folder beside the assembly.</summary>
+    /// <summary>Objects the host registered under a path.</summary>
     public static class Resources
     {
         internal static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
 
         public static Object Load(string path, Type type)
         {
-            if (registered.TryGetValue(path, out var asset) && type.IsInstanceOfType(asset))
-                return asset;
-            if (type.IsAssignableFrom(typeof(TextAsset)))
-            {
-                string folder = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? string.Empty);
-                string file = Directory.Exists(folder)
-                    ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault()
-                    : null;
-                if (file != null)
-                    return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
-            }
-            return null;
+            return registered.TryGetValue(path, out var asset) && type.IsInstanceOfType(asset) ? asset : null;
         }
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path) => Load(path, typeof(Object));
     }
 
     /// <summary>Unity's built-in layers, and the project's own from Layers.txt beside the assembly (one "index name" a line).</summary>
@@ -220,8 +184,6 @@ namespace UnityEngine
         }
 
         public static int NameToLayer(string layerName) => layerName != null && Layers.TryGetValue(layerName, out var i) ? i : -1;
-        public static string LayerToName(int layer) => Layers.FirstOrDefault(p => p.Value == layer).Key ?? string.Empty;
-        public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(i => i >= 0).Aggregate(0, (m, i) => m | (1 << i));
 
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
@@ -237,7 +199,6 @@ namespace UnityEngine
     public static class AudioListener
     {
         public static float volume { get; set; } = 1;
-        public static bool pause { get; set; }
     }
 
     public static class Handheld
@@ -289,9 +250,6 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute { }
 }
 
 namespace UnityEngine.Serialization

@@ -12,20 +12,15 @@ namespace UnityEngine
         internal int frames;
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         public int buildIndex { get; internal set; }
         public string name { get; internal set; }
-        public bool isLoaded => buildIndex >= 0;
     }
 
     public static class SceneManager
@@ -35,14 +30,9 @@ namespace UnityEngine.SceneManagement
         static int pending = -1;
         static Scene active = new Scene { buildIndex = -1, name = string.Empty };
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCountInBuildSettings => builders.Count;
-
         public static Scene GetActiveScene() => active;
 
         public static void LoadScene(int sceneBuildIndex) => pending = sceneBuildIndex;
-        public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName));
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
@@ -51,9 +41,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(IndexOf(sceneName));
-
-        static int IndexOf(string sceneName) => builders.FirstOrDefault(b => b.Value.Key == sceneName).Key;
 
         internal static void ProcessPending()
         {
@@ -61,7 +48,7 @@ namespace UnityEngine.SceneManagement
             {
                 op.frames++;
                 op.progress = Math.Min(0.9f, op.frames * 0.3f);
-                if (op.frames >= 3 && op.allowSceneActivation)
+                if (op.frames >= 3)
                 {
                     loads.Remove(op);
                     Load(op.buildIndex);
@@ -91,7 +78,6 @@ namespace UnityEngine.SceneManagement
             active = new Scene { buildIndex = buildIndex, name = builder.Key };
             Debug.Log("Scene loaded: " + buildIndex + " " + builder.Key);
             builder.Value();
-            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
 
         internal static void ResetAll()
@@ -100,7 +86,6 @@ namespace UnityEngine.SceneManagement
             loads.Clear();
             pending = -1;
             active = new Scene { buildIndex = -1, name = string.Empty };
-            sceneLoaded = null;
         }
     }
 }

@@ -61,18 +61,15 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => transform as RectTransform;
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public float fillAmount = 1;
     }
 
     /// <summary>A change of an active Text's text is written to the log: that is what the screen shows.</summary>
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] string m_Text = string.Empty;
-        public int fontSize = 14;
 
         public string text
         {
@@ -91,7 +88,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
     }
@@ -132,8 +128,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
-
         public void OnPointerClick(PointerEventData eventData)
         {
             if (IsActive() && interactable)
@@ -143,10 +137,5 @@ namespace UnityEngine.UI
 
     public abstract class LayoutGroup : UIBehaviour { }
 
-    public class GridLayoutGroup : LayoutGroup
-    {
-        public Vector2 cellSize = new Vector2(100, 100);
-        public Vector2 spacing = Vector2.zero;
-        public int constraintCount = 2;
-    }
+    public class GridLayoutGroup : LayoutGroup { }
 }
