@@ -60,13 +60,8 @@ namespace UnityEngine
         /// <summary>Live components on active objects, derived types included.</summary>
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            if (type == typeof(GameObject))
-                return Engine.Objects.Where(o => o.activeInHierarchy).ToArray();
-            return Engine.Objects.Where(o => o.activeInHierarchy)
-                .SelectMany(o => o.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
-        }
+        public static Object[] FindObjectsOfType(Type type) => Engine.Objects.Where(o => o.activeInHierarchy)
+            .SelectMany(o => o.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
     }
 
