@@ -64,6 +64,15 @@ namespace Example
         /// <summary>The active objects that show something, with their screen positions.</summary>
         static void Look()
         {
+            var camera = Camera.main;
+            foreach (var renderer in UnityEngine.Object.FindObjectsOfType<Renderer>().Where(r => r.enabled))
+            {
+                var p = renderer.transform.position;
+                var s = camera != null ? camera.WorldToScreenPoint(p) : Vector3.zero;
+                string what = renderer is SpriteRenderer sprite ? "sprite " + (sprite.sprite != null ? sprite.sprite.name : "none")
+                    : "material " + (renderer.sharedMaterial != null ? renderer.sharedMaterial.name : "none");
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0}: {1} at ({2:0.0}, {3:0.0}, {4:0.0}) screen ({5:0}, {6:0})", renderer.name, what, p.x, p.y, p.z, s.x, s.y));
+            }
             foreach (var graphic in UnityEngine.Object.FindObjectsOfType<Graphic>().Where(g => g.enabled))
             {
                 var p = graphic.transform.position;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,17 +10,19 @@ namespace Example
     /// The game's scenes, built in code because the editor's scene files can't be read here: each
     /// object with the field values the editor would have saved. They hold no logic of the game.
     /// </summary>
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void Register()
         {
             EngineHost.RegisterScene(0, "FirstScene", BuildFirstScene);
-            EngineHost.RegisterScene(1, "Level1", () => { });
+            MakeAssets();
+            EngineHost.RegisterScene(1, "Level1", () => BuildLevel(1));
+            EngineHost.RegisterScene(2, "Level2", () => BuildLevel(2));
         }
 
         /// <summary>
         /// Builds objects inactive, so that their fields are set before Awake, as a scene file's
-        /// are; Done activates them in the order they were made.
+        /// are; Done activates them together, waking them in the order they were made.
         /// </summary>
         class Builder
         {
@@ -53,8 +56,7 @@ namespace Example
 
             public void Done()
             {
-                foreach (var pair in made)
-                    pair.Key.SetActive(pair.Value);
+                EngineHost.Activate(made.Where(pair => pair.Value).Select(pair => pair.Key));
             }
         }
 
@@ -63,6 +65,7 @@ namespace Example
             var b = new Builder();
             b.Make("GameController").AddComponent<GameController>();
             b.Make("AdsData").AddComponent<AdsData>();
+            b.Make("SoundsManager").AddComponent<SoundsManager>().soundsData = soundsData;
 
             var canvas = b.MakeUi("Canvas", null, Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height);
             var gdpr = b.Make("GdprWindow", canvas).AddComponent<GdprWindowController>();

@@ -105,7 +105,7 @@ namespace UnityEngine
         }
 
         /// <summary>Unity's serializer leaves no serialized string, array, list or serializable class null.</summary>
-        static void FillSerialized(object target, int depth)
+        internal static void FillSerialized(object target, int depth)
         {
             foreach (var f in SerializedFields(target.GetType()))
             {
@@ -380,6 +380,7 @@ namespace UnityEngine
                     if (b.isActiveAndEnabled)
                         Send(b, "FixedUpdate");
             }
+            Physics.Step(Time.deltaTime);
             Input.ProcessEvents();
             foreach (var b in Running().ToList())
                 if (b.isActiveAndEnabled && !b.destroyed)
@@ -391,6 +392,7 @@ namespace UnityEngine
                 foreach (var c in m.coroutines.ToList())
                     if (c.lastStep != frame && c.IsReady)
                         c.Step();
+            Physics.Visibility();
             foreach (var b in Running().ToList())
                 if (b.isActiveAndEnabled)
                     Send(b, "OnGUI");
@@ -516,6 +518,16 @@ namespace UnityEngine
         /// <summary>Loads a scene at once, as the player does with the first scene.</summary>
         public static void LoadScene(int buildIndex) => Run(() => SceneManagement.SceneManager.Load(buildIndex));
 
+        /// <summary>Activates a loaded scene's objects: all are active before the first of them wakes, as in a scene load.</summary>
+        public static void Activate(IEnumerable<GameObject> objects)
+        {
+            var all = objects.ToList();
+            foreach (var go in all)
+                go.SetActiveSilently(true);
+            foreach (var go in all)
+                Engine.RefreshActive(go);
+        }
+
         /// <summary>Registers a GameObject that Resources.Load finds under this path.</summary>
         public static void RegisterResource(string path, Object asset) => Resources.registered[path] = asset;
 
@@ -528,6 +540,7 @@ namespace UnityEngine
             Resources.registered.Clear();
             Time.ResetAll();
             Input.ResetAll();
+            Physics.ResetAll();
             Application.ResetAll();
             AudioListener.volume = 1;
             PlayerPrefs.Reload();

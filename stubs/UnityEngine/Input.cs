@@ -49,6 +49,8 @@ namespace UnityEngine
                     position = e.Value;
                     held = pressed = true;
                     pointer = EventDispatch.Down(position);
+                    if (EventDispatch.Hit(position) == null)
+                        Physics.MouseDown(position);
                 }
                 else if (e.Key == 1)
                 {
@@ -62,6 +64,7 @@ namespace UnityEngine
                     held = false;
                     released = true;
                     EventDispatch.Up(pointer, position);
+                    Physics.MouseUp();
                     pointer = null;
                 }
             }

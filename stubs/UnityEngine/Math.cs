@@ -594,6 +594,8 @@ namespace UnityEngine
             }
         }
 
+        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;
+
         public static int Range(int minInclusive, int maxExclusive)
         {
             if (maxExclusive <= minInclusive)

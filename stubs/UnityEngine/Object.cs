@@ -200,6 +200,7 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = type.Name;
+            Engine.FillSerialized(so, 0);
             Engine.Send(so, "Awake");
             Engine.Send(so, "OnEnable");
             return so;

@@ -64,6 +64,7 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public float fillAmount = 1;
+        public Sprite sprite;
     }
 
     /// <summary>A change of an active Text's text is written to the log: that is what the screen shows.</summary>
