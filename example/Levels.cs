@@ -115,7 +115,7 @@ namespace Example
         static void BuildLevel(int level)
         {
             var b = new Builder();
-            string l = "L" + level + "_";
+            string l = "L" + level;
             var matBush = new Material("BushBare");
             var matBushFood = new Material("BushWithBerries");
 

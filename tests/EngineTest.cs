@@ -30,7 +30,7 @@ public abstract class EngineTest : IDisposable
     static Dictionary<FieldInfo, Func<object>> initialStatics;
 
     /// <summary>Puts the game's static fields back to the values the first test found; empty collections are made anew.</summary>
-    static void ResetGameStatics()
+    protected static void ResetGameStatics()
     {
         var fields = typeof(SaveManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
             .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
