@@ -53,9 +53,16 @@ namespace Example
             var crystals = Asset<CollectMission>(-1868, "Collect 2 crystals", phase1);
             crystals.groupToCollect = ObjectGroup.Crystal;
             crystals.count = 2;
-            var phase3 = Asset<EndMissionPhase_3>(-1972, "The totems are awake", crystals);
+            var match3 = Asset<MiniGameMission>(-2076, "Win the berry game at the totem", crystals);
+            match3.miniGame = MiniGames.GameType.match3;
+            var travel = Asset<Mission>(-2180, "Travel through the totem", match3);
+            travel.type = MissionType.nextLevel;
+            var phase2 = Asset<EndMissionPhase_2>(-2284, "Find your parents", travel);
+            phase2.dialog = Talk(phase2, "Father", "Here you are! This land is new to us too.");
+            var phase3 = Asset<EndMissionPhase_3>(-1972, "The totems are awake", phase2);
             phase3.type = MissionType.nextLevel;
-            missions = new Mission[] { first, sticks, elder, berries, quake, phase1, crystals, phase3 };
+            missions = new Mission[] { first, sticks, elder, berries, quake, phase1, crystals, match3, travel, phase2, phase3 };
+            MakeMiniGameSettings();
 
             soundsData = ScriptableObject.CreateInstance<SoundsData>();
             var sounds = new List<SoundsManager.SoundItem>();
@@ -165,6 +172,14 @@ namespace Example
             elder.name = "Elder";
             elder.dialogs = new[] { Talk(missions[2], "Elder", "Thank you for the sticks.", "The bushes are full of berries now.") };
 
+            if (level == 1)
+                Totem(b, "ForwardTotem", new Vector3(20, 1, -23), true, (MiniGameMission)missions[7]);
+            else
+            {
+                Totem(b, "BackwardTotem", new Vector3(0, 1, -3), false, null).dialogs = new[] { Talk(missions[9], "Totem", "The totem remembers your parents.", "They wait by the river.") };
+                Totem(b, "ForwardTotem", new Vector3(20, 1, -23), true, null);
+            }
+
             var pet = b.Make("Pet");
             pet.AddComponent<Rigidbody>();
             pet.AddComponent<Pet>();
@@ -237,6 +252,15 @@ namespace Example
             location.spawnFromPreviousLevel = spawnPrevious;
             location.spawnFromNextLevel = spawnNext;
             b.Done();
+        }
+
+        static TotemNPC Totem(Builder b, string name, Vector3 position, bool toNextLevel, MiniGameMission mission)
+        {
+            var totem = Thing(b, name, position, new Vector3(1, 2, 1), name).AddComponent<TotemNPC>();
+            totem.name = "Totem";
+            totem.toNextLevel = toNextLevel;
+            totem.miniGameMission = mission;
+            return totem;
         }
 
         static ItemsTrigger Trigger(Builder b, string name, Transform player, float radius, string layer)

@@ -18,6 +18,7 @@ namespace Example
             MakeAssets();
             EngineHost.RegisterScene(1, "Level1", () => BuildLevel(1));
             EngineHost.RegisterScene(2, "Level2", () => BuildLevel(2));
+            EngineHost.RegisterScene(3, "match3", BuildMatch3);
         }
 
         /// <summary>
@@ -66,6 +67,7 @@ namespace Example
             b.Make("GameController").AddComponent<GameController>();
             b.Make("AdsData").AddComponent<AdsData>();
             b.Make("SoundsManager").AddComponent<SoundsManager>().soundsData = soundsData;
+            b.Make("MiniGamesController").AddComponent<MiniGamesController>().settings = miniGames;
 
             var canvas = b.MakeUi("Canvas", null, Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height);
             var gdpr = b.Make("GdprWindow", canvas).AddComponent<GdprWindowController>();

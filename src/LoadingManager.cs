@@ -17,6 +17,16 @@ public static class LoadingManager
 
     public static void LoadLevel(int level)
     {
+        SaveLevel();
+        LoadedLevel = level;
+        SceneManager.LoadScene(level);
+    }
+
+    /// <summary>
+    /// Saves the game, and the loaded level's collected objects while it is there.
+    /// </summary>
+    public static void SaveLevel()
+    {
         SaveManager saveManager = GameController.Instance.saveManager;
         if (LocationController.Instance != null)
         {
@@ -24,7 +34,5 @@ public static class LoadingManager
             saveManager.SaveObjectsData(LoadedLevel);
         }
         saveManager.SaveGameData();
-        LoadedLevel = level;
-        SceneManager.LoadScene(level);
     }
 }

@@ -6,10 +6,11 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The level, from the start: the host's scenes, with a save written as the game writes it.</summary>
-public class LevelTests : EngineTest
+/// <summary>The game from the start, in the host's scenes, with a save written as the game writes it.</summary>
+public abstract class LevelTest : EngineTest
 {
-    protected const int Sticks = -1318, Elder = -1422, Berries = -1536, Quake = -1640, Phase1 = -1754, Crystals = -1868;
+    protected const int Sticks = -1318, Elder = -1422, Berries = -1536, Quake = -1640, Phase1 = -1754, Crystals = -1868,
+        Match3 = -2076, Travel = -2180, Phase2 = -2284, Phase3 = -1972;
 
     /// <summary>Starts the program with the consent given and the save's current mission, and runs until the level is there.</summary>
     protected void StartGame(int mission = int.MinValue, Action<SaveDataGame> save = null)
@@ -66,6 +67,8 @@ public class LevelTests : EngineTest
         EngineHost.Run(() => button.onClick.Invoke());
     }
 
+    protected static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 0.001f, actual.ToString());
+
     protected static void Place(Vector3 position, float yaw = 0) =>
         EngineHost.Run(() => Player.transform.SetPositionAndRotation(position, Quaternion.Euler(0, yaw, 0)));
 
@@ -86,7 +89,11 @@ public class LevelTests : EngineTest
         Press("CollectButton");
         EngineHost.Frames(70);
     }
+}
 
+/// <summary>The level: walking, collecting, the missions, talking and loading.</summary>
+public class LevelTests : LevelTest
+{
     [Fact]
     public void TheStickTurnsAndMovesThePlayerAndWallsAndEdgesHoldItBack()
     {
@@ -246,10 +253,6 @@ public class LevelTests : EngineTest
         Assert.Equal(Crystals, Missions.CurrentMissionId);
         Assert.Equal(Vector3.zero, Player.transform.position);
         Assert.Equal(Crystals, new SaveManager().Load<SaveDataGame.Data>("gameData.json").currentMainMission);
-
-        EngineHost.Run(() => Player.CollectItem(ObjectGroup.Crystal, 2));
-        Assert.False(Go("MissionPanel_2").activeSelf);
-        Assert.NotNull(Go("totemsMPrefab(Clone)"));
     }
 
     [Fact]

@@ -496,6 +496,9 @@ namespace UnityEngine
             return value;
         }
 
+        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
+        public static int Abs(int value) => Math.Abs(value);
+
         public static float Clamp01(float value)
         {
             return Clamp(value, 0f, 1f);

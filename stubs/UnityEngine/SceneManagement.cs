@@ -34,6 +34,8 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(int sceneBuildIndex) => pending = sceneBuildIndex;
 
+        public static void LoadScene(string sceneName) => pending = builders.First(b => b.Value.Key == sceneName).Key;
+
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
             var op = new AsyncOperation { buildIndex = sceneBuildIndex };

@@ -1,0 +1,9 @@
+namespace MiniGames
+{
+	public enum GameType
+	{
+		match3,
+		towerDefence,
+		puzzle
+	}
+}
