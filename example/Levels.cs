@@ -154,7 +154,7 @@ namespace Example
             var groups = new (ObjectGroup group, Vector3[] at)[]
             {
                 (ObjectGroup.Stick, new[] { new Vector3(3, 0.2f, 3), new Vector3(-3, 0.2f, 4), new Vector3(5, 0.2f, -2), new Vector3(-5, 0.2f, -3) }),
-                (ObjectGroup.Bush, new[] { new Vector3(-6, 0.5f, 6), new Vector3(6, 0.5f, 6), new Vector3(-8, 0.5f, -6) }),
+                (ObjectGroup.Bush, new[] { new Vector3(-6, 0.5f, 6), new Vector3(6, 0.5f, 6), new Vector3(-8, 0.5f, -6), new Vector3(-3, 0.5f, -9) }),
                 (ObjectGroup.Crystal, new[] { new Vector3(8, 0.5f, 2), new Vector3(-9, 0.5f, 1) }),
                 (ObjectGroup.Log, new[] { new Vector3(10, 0.3f, -8) }),
                 (ObjectGroup.Rock, new[] { new Vector3(-10, 0.5f, -9) }),
