@@ -59,9 +59,13 @@ namespace Example
             travel.type = MissionType.nextLevel;
             var phase2 = Asset<EndMissionPhase_2>(-2284, "Find your parents", travel);
             phase2.dialog = Talk(phase2, "Father", "Here you are! This land is new to us too.");
-            var phase3 = Asset<EndMissionPhase_3>(-1972, "The totems are awake", phase2);
+            var towerDefence = Asset<MiniGameMission>(-2388, "Guard the totem from the beasts", phase2);
+            towerDefence.miniGame = MiniGames.GameType.towerDefence;
+            var puzzle = Asset<MiniGameMission>(-2492, "Mend the picture at the old totem", towerDefence);
+            puzzle.miniGame = MiniGames.GameType.puzzle;
+            var phase3 = Asset<EndMissionPhase_3>(-1972, "The totems are awake", puzzle);
             phase3.type = MissionType.nextLevel;
-            missions = new Mission[] { first, sticks, elder, berries, quake, phase1, crystals, match3, travel, phase2, phase3 };
+            missions = new Mission[] { first, sticks, elder, berries, quake, phase1, crystals, match3, travel, phase2, towerDefence, puzzle, phase3 };
             MakeMiniGameSettings();
 
             soundsData = ScriptableObject.CreateInstance<SoundsData>();
@@ -176,8 +180,8 @@ namespace Example
                 Totem(b, "ForwardTotem", new Vector3(20, 1, -23), true, (MiniGameMission)missions[7]);
             else
             {
-                Totem(b, "BackwardTotem", new Vector3(0, 1, -3), false, null).dialogs = new[] { Talk(missions[9], "Totem", "The totem remembers your parents.", "They wait by the river.") };
-                Totem(b, "ForwardTotem", new Vector3(20, 1, -23), true, null);
+                Totem(b, "BackwardTotem", new Vector3(0, 1, -3), false, (MiniGameMission)missions[11]).dialogs = new[] { Talk(missions[9], "Totem", "The totem remembers your parents.", "They wait by the river.") };
+                Totem(b, "ForwardTotem", new Vector3(20, 1, -23), true, (MiniGameMission)missions[10]);
             }
 
             var pet = b.Make("Pet");

@@ -19,6 +19,8 @@ namespace Example
             EngineHost.RegisterScene(1, "Level1", () => BuildLevel(1));
             EngineHost.RegisterScene(2, "Level2", () => BuildLevel(2));
             EngineHost.RegisterScene(3, "match3", BuildMatch3);
+            EngineHost.RegisterScene(4, "towerDefence", BuildTowerDefence);
+            EngineHost.RegisterScene(5, "puzzle", BuildPuzzle);
         }
 
         /// <summary>

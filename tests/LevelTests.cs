@@ -10,7 +10,7 @@ using Xunit;
 public abstract class LevelTest : EngineTest
 {
     protected const int Sticks = -1318, Elder = -1422, Berries = -1536, Quake = -1640, Phase1 = -1754, Crystals = -1868,
-        Match3 = -2076, Travel = -2180, Phase2 = -2284, Phase3 = -1972;
+        Match3 = -2076, Travel = -2180, Phase2 = -2284, TowerDefenceMission = -2388, PuzzleMission = -2492;
 
     /// <summary>Starts the program with the consent given and the save's current mission, and runs until the level is there.</summary>
     protected void StartGame(int mission = int.MinValue, Action<SaveDataGame> save = null)
@@ -80,6 +80,15 @@ public abstract class LevelTest : EngineTest
         EngineHost.Frames(frames);
         EngineHost.PointerUp();
         EngineHost.Frame();
+    }
+
+    /// <summary>The mini-game's end window says so, and its button brings the level back at that mission.</summary>
+    protected static void Leave(string endText, int mission)
+    {
+        Assert.Equal(endText, Go("EndWindowText").GetComponent<Text>().text);
+        Press("ContinueButton");
+        EngineHost.Frames(3);
+        Assert.Equal(mission, Missions.CurrentMissionId);
     }
 
     protected static void Collect()

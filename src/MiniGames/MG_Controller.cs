@@ -37,6 +37,8 @@ namespace MiniGames
 			switch (request.type)
 			{
 				case GameType.match3: controller = new Match3(); break;
+				case GameType.towerDefence: controller = new TowerDefence(); break;
+				case GameType.puzzle: controller = new Puzzle(); break;
 			}
 			controller.Init(settings, request);
 			win = false;

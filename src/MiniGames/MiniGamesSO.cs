@@ -10,6 +10,7 @@ namespace MiniGames
 	public class MiniGamesSO : ScriptableObject
 	{
 		public Match3Settings match3;
+		public TowerDefenceSettings towerDefence;
 
 		[Serializable]
 		public class LevelM3
@@ -32,11 +33,44 @@ namespace MiniGames
 			public int rewardedItemsCount = 3;
 		}
 
+		[Serializable]
+		public class LevelTD
+		{
+			public int enemiesCount = 10;
+			public float spawnRate = 0.5f;
+			public float moveSpeed = 1;
+		}
+
+		/// <summary>
+		/// The endless game's values grow with the level up to maxLevelEG; from there on the
+		/// impossible table is played.
+		/// </summary>
+		[Serializable]
+		public class TowerDefenceSettings
+		{
+			public LevelTD[] levels;
+			public LevelTD[] levelsEG;
+			public LevelTD[] impossibleLevelsEG;
+			public int maxLevelEG = 20;
+			public float growthPerLevel = 0.1f;
+
+			public int GetMaxLevelEG()
+			{
+				return maxLevelEG;
+			}
+
+			public float EvaluateValue(float value, int level)
+			{
+				return value * (1 + growthPerLevel * level);
+			}
+		}
+
 		public int LevelsCount(GameType type, bool isMission)
 		{
 			switch (type)
 			{
 				case GameType.match3: return (isMission ? match3.levels : match3.levelsEG).Length;
+				case GameType.towerDefence: return isMission ? towerDefence.levels.Length : Math.Min(towerDefence.levelsEG.Length, towerDefence.impossibleLevelsEG.Length);
 				default: return 1;
 			}
 		}

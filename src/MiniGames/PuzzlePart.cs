@@ -109,31 +109,32 @@ namespace MiniGames
             {
                 selected = false;
                 dragged = false;
-                // OverlapCollider fills the array from index 0 and returns the hit count. Entries
-                // past that count can still hold colliders from earlier drops.
-                if (collider.OverlapCollider(
-                    PuzzleController.Instance.contactFilter, contactedColliders) > 0)
-                    SetToNearestContacted();
+                // OverlapCollider fills the array from index 0 and returns the hit count; entries
+                // past that count can still hold colliders from earlier drops, so only the count is read.
+                int count = collider.OverlapCollider(
+                    PuzzleController.Instance.contactFilter, contactedColliders);
+                if (count > 0)
+                    SetToNearestContacted(count);
                 
                 CheckPlacedPosition();
                 SoundsManager.Instance.PlaySoundType(SoundType.interactMiniGame);
             }
         }
 
-        private void SetToNearestContacted()
+        private void SetToNearestContacted(int count)
         {
             Vector3 position = transform.position;
             float prevDistance = float.MaxValue;
             float distance = 0;
             int tmpId = 0;
 
-            for (int i = 0; i < contactedColliders.Length; i++)
+            for (int i = 0; i < count; i++)
             {
                 if (contactedColliders[i] != null)
                 {
                     distance = (position - 
                         contactedColliders[i].transform.position).sqrMagnitude;
-                    if (prevDistance < distance)
+                    if (distance < prevDistance)
                     {
                         prevDistance = distance;
                         tmpId = i;
