@@ -29,7 +29,6 @@ namespace UnityEngine
 
     public struct RaycastHit2D
     {
-        public Vector2 point;
         public Collider2D collider;
     }
 
@@ -95,7 +94,7 @@ namespace UnityEngine
         public LayerMask layerMask;
     }
 
-    /// <summary>Works in the XY plane: z is left out of every test.</summary>
+    /// <summary>A box in the XY plane: z is left out of every test.</summary>
     public abstract class Collider2D : Behaviour, IShape
     {
         public bool isTrigger;
@@ -103,15 +102,14 @@ namespace UnityEngine
         bool IShape.Live => isActiveAndEnabled && !destroyed;
         bool IShape.Trigger => isTrigger;
         protected abstract Vector2 Size { get; }
-        protected abstract bool Round { get; }
 
         public void Shape(out Vector3 center, out Vector3 half, out bool sphere)
         {
             var s = transform.lossyScale;
             center = transform.TransformPoint(offset);
             center.z = 0;
-            half = Round ? Vector3.one * Size.x * Mathf.Max(Math.Abs(s.x), Math.Abs(s.y)) : new Vector3(Size.x * Math.Abs(s.x) / 2, Size.y * Math.Abs(s.y) / 2, 0);
-            sphere = Round;
+            half = new Vector3(Size.x * Math.Abs(s.x) / 2, Size.y * Math.Abs(s.y) / 2, 0);
+            sphere = false;
         }
 
         /// <summary>Fills results with the enabled colliders that overlap this one and returns their count.</summary>
@@ -130,14 +128,6 @@ namespace UnityEngine
     {
         public Vector2 size = new Vector2(1, 1);
         protected override Vector2 Size => size;
-        protected override bool Round => false;
-    }
-
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-        protected override Vector2 Size => new Vector2(radius, radius);
-        protected override bool Round => true;
     }
 
     public static class Physics
@@ -349,7 +339,7 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             var found = Physics.All<Collider2D>().FirstOrDefault(c => (layerMask & (1 << c.gameObject.layer)) != 0 && Physics.Overlap(new Physics.Point(origin), c));
-            return new RaycastHit2D { point = origin, collider = found };
+            return new RaycastHit2D { collider = found };
         }
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public class Material : Object
     {
-        public Color color = Color.white;
         public Material(string name) => this.name = name;
     }
 
@@ -41,7 +40,6 @@ namespace UnityEngine
         public void SetTrigger(string name) => values[name] = true;
         public void Play(string stateName) => state = stateName;
         public bool GetBool(string name) => values.TryGetValue(name, out var v) && v is bool b && b;
-        public float GetFloat(string name) => values.TryGetValue(name, out var v) && v is float f ? f : 0;
     }
 
     public class AudioClip : Object
@@ -58,7 +56,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1;
         float endTime;
 
         public bool isPlaying => clip != null && Time.unscaledTime < endTime;
