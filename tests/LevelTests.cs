@@ -61,6 +61,8 @@ public abstract class LevelTest : EngineTest
         return null;
     }
 
+    protected static string TextOf(string name) => Go(name).GetComponent<Text>().text;
+
     protected static void Press(string name)
     {
         var button = Go(name).GetComponent<Button>();
@@ -85,7 +87,7 @@ public abstract class LevelTest : EngineTest
     /// <summary>The mini-game's end window says so, and its button brings the level back at that mission.</summary>
     protected static void Leave(string endText, int mission)
     {
-        Assert.Equal(endText, Go("EndWindowText").GetComponent<Text>().text);
+        Assert.Equal(endText, TextOf("EndWindowText"));
         Press("ContinueButton");
         EngineHost.Frames(3);
         Assert.Equal(mission, Missions.CurrentMissionId);
@@ -226,8 +228,8 @@ public class LevelTests : LevelTest
     public void TheChainRunsFromTheFirstMissionAndSurvivesARestart()
     {
         StartGame();
-        Assert.Equal("Meet your parents", Go("MissionText").GetComponent<Text>().text);
-        Assert.Equal("Mother", Go("DialogName").GetComponent<Text>().text);
+        Assert.Equal("Meet your parents", TextOf("MissionText"));
+        Assert.Equal("Mother", TextOf("DialogName"));
         Press("DialogNextButton");
         Press("DialogNextButton");
         var parents = Go("parents(Clone)").transform;
@@ -238,7 +240,7 @@ public class LevelTests : LevelTest
         }
         Assert.False(Go("DialogPanel").activeSelf);
         Assert.Equal(Sticks, Missions.CurrentMissionId);
-        Assert.Equal("Collect 3 sticks", Go("MissionText").GetComponent<Text>().text);
+        Assert.Equal("Collect 3 sticks", TextOf("MissionText"));
 
         EngineHost.Run(() => Player.TryChangeItemsCount(ObjectGroup.Stick, 2));
         EngineHost.Frame();
@@ -247,7 +249,7 @@ public class LevelTests : LevelTest
         Assert.Equal(2, Current.MissionProgress);
         EngineHost.Run(() => Player.CollectItem(ObjectGroup.Stick));
         Assert.Equal(Elder, Missions.CurrentMissionId);
-        Assert.Equal("Thank you for the sticks.", Go("DialogText").GetComponent<Text>().text);
+        Assert.Equal("Thank you for the sticks.", TextOf("DialogText"));
     }
 
     [Fact]
@@ -287,8 +289,8 @@ public class LevelTests : LevelTest
         StartGame(Sticks);
         var elder = Go("Elder").GetComponent<TalkativeNPC>();
         EngineHost.Run(() => elder.Interact());
-        Assert.Equal("Elder", Go("DialogName").GetComponent<Text>().text);
-        Assert.Equal("...", Go("DialogText").GetComponent<Text>().text);
+        Assert.Equal("Elder", TextOf("DialogName"));
+        Assert.Equal("...", TextOf("DialogText"));
         Press("DialogNextButton");
         Assert.False(Go("DialogPanel").activeSelf);
         Assert.Equal(Sticks, Missions.CurrentMissionId);
@@ -297,7 +299,7 @@ public class LevelTests : LevelTest
         Assert.Equal(Elder, Missions.CurrentMissionId);
         EngineHost.Run(() => elder.Interact());
         Assert.Equal(elder, NPC.CurrentNPC);
-        Assert.Equal("Thank you for the sticks.", Go("DialogText").GetComponent<Text>().text);
+        Assert.Equal("Thank you for the sticks.", TextOf("DialogText"));
         Press("DialogNextButton");
         Press("DialogNextButton");
         Assert.Null(NPC.CurrentNPC);

@@ -185,25 +185,17 @@ namespace MiniGames
 		{
 			MatchesInfo info = new MatchesInfo();
 			Shape shape = ShapeOf(go);
-			List<GameObject> across = Line(shape, 0, 1);
-			if (across.Count >= minimumMatches)
+			foreach (bool across in new[] { true, false })
 			{
-				if (across.Any(g => BonusTypeUtilities.ContainsDestroyWholeRowColumn(ShapeOf(g).Bonus)))
+				List<GameObject> line = across ? Line(shape, 0, 1) : Line(shape, 1, 0);
+				if (line.Count < minimumMatches)
+					continue;
+				if (line.Any(g => BonusTypeUtilities.ContainsDestroyWholeRowColumn(ShapeOf(g).Bonus)))
 				{
-					across = Enumerable.Range(0, rows).Select(c => shapes[shape.Row, c]).Where(g => g != null).ToList();
+					line = Enumerable.Range(0, rows).Select(i => across ? shapes[shape.Row, i] : shapes[i, shape.Column]).Where(g => g != null).ToList();
 					info.BonusesContained |= MatchesInfo.BonusType.DestroyWholeRowColumn;
 				}
-				info.AddObjectRange(across);
-			}
-			List<GameObject> down = Line(shape, 1, 0);
-			if (down.Count >= minimumMatches)
-			{
-				if (down.Any(g => BonusTypeUtilities.ContainsDestroyWholeRowColumn(ShapeOf(g).Bonus)))
-				{
-					down = Enumerable.Range(0, rows).Select(r => shapes[r, shape.Column]).Where(g => g != null).ToList();
-					info.BonusesContained |= MatchesInfo.BonusType.DestroyWholeRowColumn;
-				}
-				info.AddObjectRange(down);
+				info.AddObjectRange(line);
 			}
 			return info;
 		}
