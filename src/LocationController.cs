@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Starts a level: its resources, the player, the NPCs, the missions and the minimap. Changes of
-/// the game's save are written as they come.
+/// the game's save are written as they come, and the level is saved when the game loses focus.
 /// </summary>
 public class LocationController : AbstractSingletone<LocationController>
 {
@@ -39,6 +39,17 @@ public class LocationController : AbstractSingletone<LocationController>
         if (saveManager.dataGame.Changed)
         {
             saveManager.SaveGameData();
+        }
+    }
+
+    /// <summary>
+    /// A phone leaves the game by taking its focus away: the level is saved as on leaving it.
+    /// </summary>
+    private void OnApplicationFocus(bool hasFocus)
+    {
+        if (!hasFocus)
+        {
+            LoadingManager.SaveLevel();
         }
     }
 

@@ -211,6 +211,18 @@ public class LevelTests : LevelTest
     }
 
     [Fact]
+    public void LosingFocusSavesTheLevelSoASecondStartKeepsThePickedBushBare()
+    {
+        StartGame(Berries);
+        Place(new Vector3(-6, 0, 5));
+        Collect();
+        EngineHost.Focus(false);
+        Restart();
+        Assert.Equal("BushBare", Go("L1Bush1").GetComponent<Renderer>().sharedMaterial.name);
+        Assert.Equal(0, Go("L1Bush1").layer);
+    }
+
+    [Fact]
     public void BareBushesFarFromThePlayerGrowBerriesAgain()
     {
         StartGame(Quake, save => save.BushesUnlocked = true);
