@@ -5,8 +5,8 @@ using UnityEngine.Events;
 public class AdsData : MonoBehaviour
 {
     /// <summary>
-    /// Not assigned in Awake; CheckInstance fills it lazily through FindObjectOfType on first
-    /// static access.
+    /// Assigned in the first AdsData's Awake; CheckInstance finds it through FindObjectOfType when
+    /// it is read before that.
     /// </summary>
     public static AdsData instance;
 
@@ -23,6 +23,7 @@ public class AdsData : MonoBehaviour
             Destroy(this);
             return;
         }
+        instance = this;
         DontDestroyOnLoad(gameObject);
     }
     

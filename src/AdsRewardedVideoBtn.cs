@@ -6,7 +6,7 @@ using System;
 public class AdsRewardedVideoBtn : MonoBehaviour
 {
     private static long lastInvokedRewardId = -1;
-    private static float lastInvokedRewardTime = 0;
+    private static float lastInvokedRewardTime = float.NegativeInfinity;
 
     public Text                 text;
     public string               textEarn    = string.Empty;
@@ -62,6 +62,7 @@ public class AdsRewardedVideoBtn : MonoBehaviour
 
     private void OnDestroy()
     {
+        Advertisement.AdsInterface.OnInit -= SetupButton;
         Advertisement.AdsInterface.RewardedVideo.OnImpression -= OnShowInvoke;
         Advertisement.AdsInterface.RewardedVideo.OnSuccess -= OnSuccessInvoke;
     }

@@ -64,7 +64,7 @@ public class IntervalAdsController : AbstractSingletone<IntervalAdsController>
         {
             if (printDebug)
                 Debug.Log("Показ рекламы по интервалу " + intervalDelay + " секунд");
-            // The next time is set before showing, so a not-ready ad still waits a full interval.
+            // The next time is set before showing; a not-ready ad moves it to the retry delay.
             nextIntervalAdTime = Time.unscaledTime + intervalDelay;
             Show(true);
         }
@@ -89,6 +89,7 @@ public class IntervalAdsController : AbstractSingletone<IntervalAdsController>
             // Pushes lastAdTime into the future by the retry delay, which counts as an ad for
             // later SetIntervalDelay calls.
             IntervalAdsController.lastAdTime = Time.unscaledTime + onFailedToShowDelay;
+            nextIntervalAdTime = Time.unscaledTime + onFailedToShowDelay;
         }
     }
 

@@ -18,10 +18,7 @@ public class LocationController : AbstractSingletone<LocationController>
     protected override void OnInstanceAwake()
     {
         base.OnInstanceAwake();
-        // Levels without a save of their own start with nothing collected.
-        SaveManager saveManager = GameController.Instance.saveManager;
-        saveManager.dataObjects = new SaveDataCollectedObjects();
-        saveManager.LoadObjectsData(LoadingManager.LoadedLevel);
+        GameController.Instance.saveManager.LoadObjectsData(LoadingManager.LoadedLevel);
     }
 
     private void Start()

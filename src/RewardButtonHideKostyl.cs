@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 
 public class RewardButtonHideKostyl : MonoBehaviour
 {
@@ -9,13 +10,16 @@ public class RewardButtonHideKostyl : MonoBehaviour
     private float lastRewardInvokeTime;
 
     /// <summary>
-    /// The fallback time makes the first cooldown already over. With rate 300 at time 0 it stores
-    /// -301, and -301 + 300 &lt; 0 shows the button.
+    /// The saved time is in Unix seconds, kept per reward type, so the cooldown goes on while the
+    /// game is closed. The fallback makes the first cooldown already over: with rate 300 at time 0
+    /// it gives -301, and -301 + 300 &lt; 0 shows the button.
     /// </summary>
     private void Awake()
     {
         rewardButtonScript.OnSuccess.AddListener(OnReward);
-        lastRewardInvokeTime = PlayerPrefs.GetFloat("lastRewardInvokeTime_" + GetInstanceID(), Time.unscaledTime - rewardRate - 1);
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        long savedTime = long.Parse(PlayerPrefs.GetString("lastRewardInvokeTime_" + rewardButtonScript.rewardType, (now - (long)rewardRate - 1).ToString()));
+        lastRewardInvokeTime = Time.unscaledTime - (now - savedTime);
     }
     private void OnEnable()
     {
@@ -41,6 +45,7 @@ public class RewardButtonHideKostyl : MonoBehaviour
     private void OnApplicationFocus(bool focus)
     {
         if (!focus)
-            PlayerPrefs.SetFloat("lastRewardInvokeTime_" + GetInstanceID(), lastRewardInvokeTime);
+            PlayerPrefs.SetString("lastRewardInvokeTime_" + rewardButtonScript.rewardType,
+                (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - (long)(Time.unscaledTime - lastRewardInvokeTime)).ToString());
     }
 }

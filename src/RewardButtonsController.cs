@@ -15,7 +15,7 @@ public class RewardButtonsController : AbstractSingletone<RewardButtonsControlle
     private Dictionary<long, RewardButton> rewardButtons;
     private int activeButtonsCount = 0;
     private bool checkAds;
-	float lastInvokedRewardTime;
+	float lastInvokedRewardTime = float.NegativeInfinity;
     long lastInvokedRewardId = -1;
 
     protected override void OnInstanceAwake()
@@ -155,6 +155,7 @@ public class RewardButtonsController : AbstractSingletone<RewardButtonsControlle
     {
         base.OnDestroyInstance();
 
+        AdsInterface.OnInit -= ShowButtons;
         AdsInterface.RewardedVideo.OnImpression -= OnShowInvoke;
         AdsInterface.RewardedVideo.OnSuccess -= OnSuccessInvoke;
     }

@@ -31,7 +31,7 @@ public class SaveDataGame : SaveData<SaveDataGame.Data>
                 Changed = true;
             int changed = value - data.berriesCount;
             data.berriesCount = value;
-            if (berriesCountChanged != null && Changed)
+            if (berriesCountChanged != null && changed != 0)
                 berriesCountChanged.Invoke(changed);
         }
     }

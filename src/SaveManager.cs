@@ -38,13 +38,16 @@ public class SaveManager
             dataSystem.SetData(data);
     }
     /// <summary>
-    /// One file per level, for example objects_3.json for level 3.
+    /// One file per level, for example objects_3.json for level 3. A level without a file starts
+    /// with nothing collected.
     /// </summary>
     public void LoadObjectsData(int levelId)
     {
         SaveDataCollectedObjects.Data data = Load<SaveDataCollectedObjects.Data>($"objects_{levelId}.json");
         if (data != null)
             dataObjects.SetData(data);
+        else
+            dataObjects.SetData(new SaveDataCollectedObjects.Data());
     }
     /// <summary>
     /// Changed is cleared only after the write, so a throwing write leaves it set.

@@ -34,6 +34,10 @@ public class SaveTests : EngineTest
         Assert.True(again.dataSystem.IsGdpr);
         Assert.Equal(new[] { "a", "b" }, again.dataObjects.GetCollectedItems(ObjectGroup.Rock));
         Assert.Empty(again.dataObjects.GetCollectedItems(ObjectGroup.Bush));
+
+        // A level without a file of its own has nothing collected, whatever the last level had.
+        again.LoadObjectsData(3);
+        Assert.Empty(again.dataObjects.GetCollectedItems(ObjectGroup.Rock));
     }
 
     [Fact]

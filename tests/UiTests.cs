@@ -78,15 +78,33 @@ public class UiTests : EngineTest
         Assert.False(a.gameObject.activeSelf);
         Seconds(5);
         Assert.True(a.gameObject.activeSelf);
+
+        // Rewarded again, left 200 s later and started again: the cooldown has 100 s left.
+        EngineHost.Run(a.ShowRewardedVideo);
+        Seconds(203);
+        EngineHost.Focus(false);
+        EngineHost.Reset();
+        ResetGameStatics();
+        EngineHost.SetPersistentDataPath(dataPath);
+        EngineHost.Run(() =>
+        {
+            a = Make<RewardButton>("A", r => r.rewardType = 1);
+            Make<RewardButtonHideKostyl>("HideA", h => { h.rewardButtonScript = a; h.rewardButtonGO = a.gameObject; h.rewardRate = 300; });
+        });
+        Seconds(95);
+        Assert.False(a.gameObject.activeSelf);
+        Seconds(10);
+        Assert.True(a.gameObject.activeSelf);
     }
 
     [Fact]
     public void RewardedVideoButtonsAppearWithTheAdsAndRewardOnlyTheAskingOne()
     {
-        AdsRewardedVideoBtn a = null, b = null;
+        AdsRewardedVideoBtn a = null, b = null, gone = null;
         var events = new List<string>();
         EngineHost.Run(() =>
         {
+            gone = Make<AdsRewardedVideoBtn>("Gone", r => r.rewardType = 1);
             a = Make<AdsRewardedVideoBtn>("A", r => r.rewardType = 1);
             b = Make<AdsRewardedVideoBtn>("B", r => r.rewardType = 1);
             a.OnSuccess.AddListener(() => events.Add("A rewarded"));
@@ -94,6 +112,9 @@ public class UiTests : EngineTest
         });
         EngineHost.Frame();
         Assert.False(b.gameObject.activeSelf);
+        // A button destroyed before the ads are ready, as a scene is left, is no longer set up.
+        EngineHost.Run(() => Object.Destroy(gone.gameObject));
+        EngineHost.Frame();
         EngineHost.Run(StartAdNetwork);
         Assert.True(b.gameObject.activeSelf);
 

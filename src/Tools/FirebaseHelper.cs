@@ -12,6 +12,7 @@ namespace Tools
     public class FirebaseHelper
     {
         static Queue<Action> PendingActions = null;
+        static readonly object PendingActionsLock = new object();
 
         static bool printDebug = false;
         static bool isReadyToUse = false;
@@ -38,16 +39,22 @@ namespace Tools
                 return;
             }
 
-            // lock PendingActions, add actions and unlock
+            // lock PendingActions, add actions and unlock; a queue drained meanwhile means the result
+            // is there, so the actions run at once
             else
             {
-                lock(PendingActions)
+                lock(PendingActionsLock)
                 {
-                    PendingActions.Enqueue(delegate
-                        {
-                            ExecuteActions(OnReadyToUse, OnNotSafeToUse);
-                        });
+                    if(PendingActions != null)
+                    {
+                        PendingActions.Enqueue(delegate
+                            {
+                                ExecuteActions(OnReadyToUse, OnNotSafeToUse);
+                            });
+                        return;
+                    }
                 }
+                ExecuteActions(OnReadyToUse, OnNotSafeToUse);
             }
         }
 
@@ -77,7 +84,7 @@ namespace Tools
                     // thread.
                     if(PendingActions != null)
                     {
-                        lock(PendingActions)
+                        lock(PendingActionsLock)
                         {
                             while(PendingActions.Count > 0)
                             {

@@ -102,8 +102,8 @@ namespace Tools
 
         /// <summary>
         /// Before Firebase is ready, setup is queued on the ready callback, and each call adds
-        /// another handler. On failure OnFetched is still raised, so listeners waiting on it are
-        /// released.
+        /// another handler. On failure, reported before or after this call, OnFetched is still
+        /// raised, so listeners waiting on it are released.
         /// </summary>
         public void InitConfig(Dictionary<string, object> defaults, bool activateAfterFetch = true)
         {
@@ -111,6 +111,10 @@ namespace Tools
             if (isActive)
             {
                 InitInternal(defaults, activateAfterFetch);
+            }
+            else if (isBroken)
+            {
+                OnFetched?.Invoke();
             }
             else
             {

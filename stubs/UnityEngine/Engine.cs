@@ -236,7 +236,7 @@ namespace UnityEngine
                 if (c is Behaviour b && c.gameObject.activeInHierarchy)
                     SendEnable(b, false);
                 DestroyComponent(c);
-                c.gameObject.components.Remove(c);
+                c.owner.components.Remove(c);
             }
             else
             {

@@ -128,8 +128,9 @@ namespace UnityEngine
         internal bool enabledSent;
         internal bool started;
 
-        public GameObject gameObject => owner;
-        public Transform transform => owner.transform;
+        /// <summary>Throws once the component is destroyed, as in Unity.</summary>
+        public GameObject gameObject => destroyed ? throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.") : owner;
+        public Transform transform => gameObject.transform;
         public string tag { get => owner.tag; set => owner.tag = value; }
         public override string name { get => owner.name; set => owner.name = value; }
 
