@@ -21,10 +21,16 @@ public abstract class EngineTest : IDisposable
 
     protected EngineTest()
     {
+        StartAgain();
+        Console.SetOut(log);
+    }
+
+    /// <summary>The program starts again on the same saves: an empty engine and the game's statics reset.</summary>
+    protected void StartAgain()
+    {
         EngineHost.Reset();
         ResetGameStatics();
         EngineHost.SetPersistentDataPath(dataPath);
-        Console.SetOut(log);
     }
 
     static Dictionary<FieldInfo, Func<object>> initialStatics;

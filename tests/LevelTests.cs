@@ -37,9 +37,7 @@ public abstract class LevelTest : EngineTest
     /// <summary>The program started again on the same saves.</summary>
     protected void Restart()
     {
-        EngineHost.Reset();
-        ResetGameStatics();
-        EngineHost.SetPersistentDataPath(dataPath);
+        StartAgain();
         Launch();
     }
 

@@ -83,9 +83,7 @@ public class UiTests : EngineTest
         EngineHost.Run(a.ShowRewardedVideo);
         Seconds(203);
         EngineHost.Focus(false);
-        EngineHost.Reset();
-        ResetGameStatics();
-        EngineHost.SetPersistentDataPath(dataPath);
+        StartAgain();
         EngineHost.Run(() =>
         {
             a = Make<RewardButton>("A", r => r.rewardType = 1);
