@@ -27,7 +27,7 @@ public class PlayerController : MonoBehaviour
     private Vector3 rayDownDirection;
     private CapsuleCollider capsuleCollider;
     private Quaternion newRotation;
-    private TreeController treeManager;
+    private TreeController treeController;
     private RaycastHit hit;
     private SaveDataGame gameData;
     private Dictionary<ObjectGroup, int> invetory;
@@ -78,7 +78,7 @@ public class PlayerController : MonoBehaviour
     {
         Joystick.onJoystickUpdate += UpdateJoy;
         capsuleCollider = GetComponent<CapsuleCollider>();
-        treeManager = LocationController.Instance.treeController;
+        treeController = LocationController.Instance.treeController;
 
         RaycastHit hit;
         if (Physics.Raycast(LocationController.Instance.GetPlayerSpawn().position, Vector3.down, out hit, 5, groundMask))
@@ -271,7 +271,7 @@ public class PlayerController : MonoBehaviour
         onAnimated += delegate
         {
             // Damage this large depletes the resource in one pick whatever its health.
-            treeManager.DeleteRes(triggeredObj, group, 1000000);
+            treeController.DeleteRes(triggeredObj, group, 1000000);
             int count = 1;
             if (group == ObjectGroup.Bush)
             {
