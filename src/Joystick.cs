@@ -51,7 +51,7 @@ public class Joystick : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
         {
 			// Both parts are negated, giving value - start, and then divided by the range, so each
 			// part lies in -1..1.
-			Vector2 vector = (Vector2)(m_StartPos - value);
+			Vector2 vector = m_StartPos - value;
 			vector.y = -vector.y;
 			vector.x = -vector.x;
 			vector /= MovementRange;

@@ -167,9 +167,7 @@ public class LocalNotificationController : BasicSdkController
 
 		// schedule local notification
 		var _notification = CreateNotification(title, message, data, showAfter, daily ? eNotificationRepeatInterval.DAY : eNotificationRepeatInterval.NONE);
-		string _notificationID = ScheduleLocalNotificationInternal(_notification);
-
-		return _notificationID;
+		return ScheduleLocalNotificationInternal(_notification);
 	}
 
 	private string ScheduleLocalNotificationInternal(CrossPlatformNotification _notification)

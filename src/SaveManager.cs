@@ -19,8 +19,7 @@ public class SaveManager
 
     private string GetPath(string fileName = "saveData.json") 
     {
-        var path = Path.Combine(Application.persistentDataPath, fileName);
-        return path;
+        return Path.Combine(Application.persistentDataPath, fileName);
     }
     /// <summary>
     /// When the file is missing, Load returns null and the in-memory defaults stay.
@@ -75,8 +74,7 @@ public class SaveManager
         if (File.Exists(GetPath(fileName)))
         {
             string s = File.ReadAllText(GetPath(fileName));
-            var result = JsonUtility.FromJson<T>(s);
-            return result;
+            return JsonUtility.FromJson<T>(s);
         }
         else return default(T);
     }

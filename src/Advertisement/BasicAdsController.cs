@@ -69,11 +69,8 @@ namespace Advertisement
                     .Call<AndroidJavaObject>("getDefaultDisplay")
                     .Call("getMetrics", metrics);
          
-                var wi = (float)Screen.width / metrics.Get<float>("xdpi");
-                var hi = (float)Screen.height / metrics.Get<float>("ydpi");
-         
-                x =  wi;
-                y =  hi;
+                x = Screen.width / metrics.Get<float>("xdpi");
+                y = Screen.height / metrics.Get<float>("ydpi");
             }
             catch
             {

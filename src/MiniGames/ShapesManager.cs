@@ -233,7 +233,7 @@ namespace MiniGames
         {
             // Columns map to x and rows to y. Column 2, row 1 with a 0.85 cell sits at BottomLeft
             // + (1.7, 0.85). Converting from Vector2 gives the piece z 0.
-            var candy = (GameObject) Instantiate(newCandy,
+            var candy = Instantiate(newCandy,
                 BottomLeft + new Vector2(column * CandySize.x, row * CandySize.y),
                 Quaternion.identity, shapesContainer);
 
@@ -490,7 +490,6 @@ namespace MiniGames
                 hitGoCache = hitGoN.GetComponent<Shape>();
             }
 
-            var timesRun = 1;
             while (totalMatches.Count() >= MinimumMatches)
             {
                 // Each cascade wave is scored on its own. Four candies give 4 × 60 = 240, and the
@@ -563,7 +562,6 @@ namespace MiniGames
                 {
                     doubleCandiesCount = doubleCandies.Count();
                 }
-                timesRun++;
             }
 
             // Both targets must be met. A score2ToWin of 0 is always satisfied.
@@ -618,7 +616,7 @@ namespace MiniGames
                 foreach (var item in emptyItems)
                 {
                     var go = GetRandomCandy();
-                    var newCandy = (GameObject) Instantiate(go, SpawnPositions[column], Quaternion.identity,
+                    var newCandy = Instantiate(go, SpawnPositions[column], Quaternion.identity,
                         shapesContainer);
 
                     newCandy.transform.localScale *= scaleMultiplayer;
@@ -677,7 +675,7 @@ namespace MiniGames
 
             // The left edge is placed maxRows − 1 unscaled cells left of the anchor, whatever Rows
             // is. With 8 and 0.85, that is 5.95 units. The y value is the anchor's.
-            BottomLeft = (Vector2) (bottomRight.transform.position + Vector3.left * candySize.x * (maxRows - 1));
+            BottomLeft = bottomRight.transform.position + Vector3.left * candySize.x * (maxRows - 1);
 
             skippedStartFrames = 0;
             bougtSwaps = 0;
