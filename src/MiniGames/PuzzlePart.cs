@@ -126,7 +126,7 @@ namespace MiniGames
             Vector3 position = transform.position;
             float prevDistance = float.MaxValue;
             float distance = 0;
-            int tmpId = 0;
+            int nearestId = 0;
 
             for (int i = 0; i < count; i++)
             {
@@ -137,7 +137,7 @@ namespace MiniGames
                     if (distance < prevDistance)
                     {
                         prevDistance = distance;
-                        tmpId = i;
+                        nearestId = i;
                     }
                 }
             }
@@ -145,10 +145,10 @@ namespace MiniGames
             // XY and rotation copy the slot, and the piece sits 0.05 nearer the camera so it draws
             // above the slot.
             transform.SetPositionAndRotation(
-                contactedColliders[tmpId].transform.position - Vector3.forward * 0.05f, 
-                contactedColliders[tmpId].transform.rotation);
+                contactedColliders[nearestId].transform.position - Vector3.forward * 0.05f, 
+                contactedColliders[nearestId].transform.rotation);
 
-            placedDraftCollider = contactedColliders[tmpId];
+            placedDraftCollider = contactedColliders[nearestId];
             // Disabled so no other piece snaps into this slot until this one is picked up again.
             placedDraftCollider.enabled = false;
         }

@@ -18,7 +18,7 @@ namespace MiniGames
         public SpriteRenderer spriteRenderer;
 
         private float moveSpeed;
-        private float distance, flyHeigth, savedZ;
+        private float startX, flyHeigth, savedZ;
         private Vector3 moveDelta;
 
         private int xMoveDirection = 1;
@@ -44,7 +44,7 @@ namespace MiniGames
                 savedPos.y = savedPos.y + 1;
             transform.position = savedPos;
             trailRenderer.SetActive(true);
-            distance = transform.position.x; //distance is not really distance but x cordinate for trigonomehry to work 
+            startX = transform.position.x;
 
             spriteRenderer.flipX = this.isLeft == isLeft ? false : isLeft;
             
@@ -74,7 +74,7 @@ namespace MiniGames
                 {
                     // The sine of x divided by the starting x gives the flight wave, so the
                     // starting x must not be 0.
-                    moveDelta.y = Mathf.Sin((transform.position + moveDelta).x / distance) * flyHeigth;
+                    moveDelta.y = Mathf.Sin((transform.position + moveDelta).x / startX) * flyHeigth;
                     transform.eulerAngles -= Vector3.forward * xMoveDirection * rotationSpeed * Timer.DeltaTime;
                 }
 
